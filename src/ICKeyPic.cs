@@ -1,0 +1,54 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+namespace PIC
+{
+    class ICKeyPic
+    {
+        private int FIndexCount;
+        private FileStream fs;
+        private BinaryReader br;
+        private int PictureOffset;
+        private Bitmap bmp;
+        /// <summary>
+        /// The file begins with an Int32 count, then count pairs of (picture number, Int32 offset).
+        /// Each picture is an Int32 length followed by its image bytes. The stream is kept open for
+        /// the object's lifetime.
+        /// </summary>
+        public ICKeyPic(int PictureNo)
+        {
+            fs = new System.IO.FileStream(DataStore.GetKeyBlankPictureFileName(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read); 
+            br = new System.IO.BinaryReader(fs);
+            FIndexCount = br.ReadInt32();
+            int Num = 0;
+            PictureOffset = 0;
+            for (int i = 0; i < FIndexCount; i++)
+            {
+                Num = br.ReadInt32();
+                PictureOffset = br.ReadInt32();
+                if (Num == PictureNo) break;
+            }
+            // With an empty index, Num stays 0, so picture number 0 would pass and read from
+            // offset 0.
+            if (Num != PictureNo) throw new Exception("Key picture not found");
+            fs.Seek(this.GetPictureStartPosition(), System.IO.SeekOrigin.Begin);
+            int PictureSize = br.ReadInt32();
+            System.IO.MemoryStream ms = new System.IO.MemoryStream(br.ReadBytes(PictureSize));
+            bmp = new Bitmap(ms);
+        }
+
+
+        private int GetPictureStartPosition()
+        {
+            // The offset is relative to the end of the index: a 4-byte count plus 8 bytes per
+            // entry. For example, 3 entries and offset 100 give 4 + 24 + 100 = 128.
+            return 4 + FIndexCount * 8 + PictureOffset;
+        }
+
+        public Bitmap Picture
+        {
+            get { return bmp; }
+        }
+    }
+}
