@@ -220,6 +220,13 @@ namespace PIC
         {
             return (BittingSearchResult)this.List[Index];
         }
+
+        // Named apart from the Item method, which already takes the default indexer name.
+        [System.Runtime.CompilerServices.IndexerName("Result")]
+        public BittingSearchResult this[int Index]
+        {
+            get { return Item(Index); }
+        }
         
         /// <summary>
         /// Scans from the end, so the last match is returned, or -1 when there is none.

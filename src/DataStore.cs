@@ -516,7 +516,7 @@ namespace PIC
         /// </summary>
         public static string FindFileWithExt(string extension)
         {
-            string FilePathName = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string FilePathName = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             FileInfo FI = new FileInfo(System.IO.Path.ChangeExtension(FilePathName, extension));
             if (FI.Exists) return FI.FullName;
             string FilePath = FI.Name;

@@ -16,28 +16,42 @@ namespace PIC
         /// Each picture is an Int32 length followed by its image bytes. The stream is kept open for
         /// the object's lifetime.
         /// </summary>
-        public ICKeyPic(int PictureNo)
+        public ICKeyPic(int PictureNo) : this(DataStore.GetKeyBlankPictureFileName(), PictureNo)
         {
-            fs = new System.IO.FileStream(DataStore.GetKeyBlankPictureFileName(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read); 
+        }
+
+        /// <summary>
+        /// Reads a picture from any file in this layout.
+        /// </summary>
+        protected ICKeyPic(string FileName, int PictureNo)
+        {
+            fs = new System.IO.FileStream(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read); 
             br = new System.IO.BinaryReader(fs);
-            FIndexCount = br.ReadInt32();
-            int Num = 0;
-            PictureOffset = 0;
-            for (int i = 0; i < FIndexCount; i++)
-            {
-                Num = br.ReadInt32();
-                PictureOffset = br.ReadInt32();
-                if (Num == PictureNo) break;
-            }
-            // With an empty index, Num stays 0, so picture number 0 would pass and read from
-            // offset 0.
-            if (Num != PictureNo) throw new Exception("Key picture not found");
+            if (!FindInIndex(br, PictureNo, out FIndexCount, out PictureOffset)) throw new Exception("Key picture not found");
             fs.Seek(this.GetPictureStartPosition(), System.IO.SeekOrigin.Begin);
             int PictureSize = br.ReadInt32();
             System.IO.MemoryStream ms = new System.IO.MemoryStream(br.ReadBytes(PictureSize));
             bmp = new Bitmap(ms);
         }
 
+
+        /// <summary>
+        /// Scans the index from the reader's position. With an empty index, Num stays 0, so
+        /// picture number 0 would pass and read from offset 0.
+        /// </summary>
+        protected static bool FindInIndex(BinaryReader br, int PictureNo, out int IndexCount, out int Offset)
+        {
+            IndexCount = br.ReadInt32();
+            int Num = 0;
+            Offset = 0;
+            for (int i = 0; i < IndexCount; i++)
+            {
+                Num = br.ReadInt32();
+                Offset = br.ReadInt32();
+                if (Num == PictureNo) break;
+            }
+            return Num == PictureNo;
+        }
 
         private int GetPictureStartPosition()
         {

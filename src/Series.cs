@@ -169,7 +169,7 @@ namespace PIC
 				// have at most 10 axes.
 				for (int i = 0; i < Card2.Axes.Count; i++)
 				{
-					FBittingLength[i] = Card2.Axes[i].NoOfCuts;
+					FBittingLength[i] = Card2.Axes.Item(i).NoOfCuts;
 					// CutsDesc can only lower an axis length, never raise it. For axes of 6 and 6
 					// with CutsDesc "5", the lengths become 5 and 6. A non-numeric part makes
 					// Int32.Parse throw, which the constructor reports.
