@@ -87,7 +87,7 @@ insert into ICKey values (1, 'F-STD', 1), (2, 'FO21', 1), (3, 'FO-6D', 1), (1, '
 insert into ICKgr values (1, 1, 2, 'F', 'F', '', 'Ford cylinder', 'Door and ignition'),
   (2, 3, null, 'T', 'T', 'Texas 4C chip', 'Toyota cylinder', 'Ignition'), (3, null, null, 'F', 'F', '', 'Padlock', ''),
   (4, null, null, 'F', 'F', '', 'Medeco', '');
-insert into ICSkb values (1, 2, 1, ''), (2, 2, 1, 'Focus uses the same blank'), (3, 10, 1, ''), (4, 3, 2, ''),
+insert into ICSkb values (1, 2, 1, ''), (2, 2, 1, ''), (2, 2, 2, 'Late Focus'), (3, 10, 1, ''), (4, 3, 2, ''),
   (5, 6, 2, ''), (6, 8, 2, ''), (7, 5, 3, ''), (8, 7, 3, ''), (10, 4, 4, '');
 
 -- NodeType: 0 folder, 1 note, 2 info, 3 info2.

@@ -49,7 +49,7 @@ namespace PIC.Tests
             Assert.Equal("Ford F001-F024", r.SeriesDescription);
             Assert.Equal("F005", r.Code);
             Assert.Equal("Ford", r.Manufacturer);
-            Assert.Equal("JMA FO-6D", r.KeyBlank);
+            Assert.Equal("JMA FO-6D, TOY-15", r.KeyBlank);
             Assert.Equal("IC101", r.Card);
             Assert.Equal(SearchEngine.ResultState.IsResult, se.ManufacturerResultState);
             Assert.Equal("F005", se.Criteria["Code"]);
@@ -69,7 +69,7 @@ namespace PIC.Tests
         [Fact]
         public void KeyBlankCardCutsAndLockTypeEachFindTheirSeries()
         {
-            Assert.Equal(new[] { "Toyota AA11-AC14", "Toyota double AAAA-DDDD", "Toyota lookup AAAA-FFFF" }, Series(Search(kbm: 2, keyBlank: "TOY43")));
+            Assert.Equal(new[] { "Ford F001-F024", "Toyota AA11-AC14", "Toyota double AAAA-DDDD", "Toyota lookup AAAA-FFFF" }, Series(Search(kbm: 2, keyBlank: "TOY43")));
             Assert.Equal(new[] { "Toyota AA11-AC14", "Toyota double AAAA-DDDD" }, Series(Search(card: "IC102")));
             Assert.Equal(new[] { "Toyota AA11-AC14", "Toyota double AAAA-DDDD" }, Series(Search(cuts: "4-4")));
             SearchEngine se = Search(code: "1234", lockType: LockApplication.LockType.Combination);
