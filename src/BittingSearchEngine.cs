@@ -104,20 +104,33 @@ namespace PIC
         private bool SearchTable(Series ASeries, Bitting ATable, Code.BittingSplitAction AAction, int[] APositions, List<string[]> AFound, long AProgressCount)
         {
             Code code = new Code(ASeries, AAction);
-            long count = code.CodeCount();
             if (AProgressCount > 0)
                 FProgress.ProgressStart(AProgressCount, ASeries.SeriesDescription);
             ATable.Reset();
+            return EachCode(code, delegate(string ACode)
+            {
+                string bitting = ATable.GetNext(false);
+                if (bitting != "" && Matches(bitting, APositions))
+                    AFound.Add(new string[] { ACode, ATable.GetLastForDisplay(), bitting });
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Steps through every code from the start, with a progress step for each, until the
+        /// search is stopped or AEach answers false.
+        /// </summary>
+        private bool EachCode(Code ACode, Func<string, bool> AEach)
+        {
             string lastCode = "";
-            for (long n = 0; n < count; n++)
+            for (long n = ACode.CodeCount(); n > 0; n--)
             {
                 FProgress.ProgressStep();
                 if (FProgress.SearchStopped())
                     return false;
-                lastCode = code.NextCode(lastCode);
-                string bitting = ATable.GetNext(false);
-                if (bitting != "" && Matches(bitting, APositions))
-                    AFound.Add(new string[] { lastCode, ATable.GetLastForDisplay(), bitting });
+                lastCode = ACode.NextCode(lastCode);
+                if (!AEach(lastCode))
+                    return false;
             }
             return true;
         }
@@ -150,21 +163,14 @@ namespace PIC
                 return true;
             }
 
-            long count = code.CodeCount();
-            FProgress.ProgressStart(count, ASeries.SeriesDescription);
-            string lastCode = "";
-            for (long n = 0; n < count; n++)
+            FProgress.ProgressStart(code.CodeCount(), ASeries.SeriesDescription);
+            int[] positions = Positions(0, 1, FMatch.Length);
+            return EachCode(code, delegate(string ACode)
             {
-                FProgress.ProgressStep();
-                if (FProgress.SearchStopped())
-                    return false;
-                lastCode = code.NextCode(lastCode);
-                string bitting = ASeries.GetBitting(lastCode);
+                string bitting = ASeries.GetBitting(ACode);
                 string masked = bitting.Replace(ICConst.BittingSeparator, "");
-                if (Matches(masked, Positions(0, 1, FMatch.Length)) && !AddResult(ASeries, lastCode, bitting, masked))
-                    return false;
-            }
-            return true;
+                return !Matches(masked, positions) || AddResult(ASeries, ACode, bitting, masked);
+            });
         }
 
         /// <summary>

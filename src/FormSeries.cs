@@ -129,7 +129,6 @@ namespace PIC
         private string MachineText(Card ACard)
         {
             StringBuilder s = new StringBuilder();
-            Preferences p = Preferences.Singleton;
             AppendMachine(s, MachineMfg.MachineMfgType.A1, "", FSeries.A1QuickChangeKit, FSeries.A1PunchAndDie);
             AppendMachine(s, MachineMfg.MachineMfgType.Curtis, "", FSeries.CurtisCamSet, FSeries.CurtisCarriage, FSeries.CurtisCutter);
             AppendMachine(s, MachineMfg.MachineMfgType.Framon, "", FSeries.FramonBlock, FSeries.FramonCutter);
@@ -148,8 +147,8 @@ namespace PIC
                         AppendMachine(s, t, axis, a.ITL_MfgID, a.ITL_Insert);
                     else if (t == MachineMfg.MachineMfgType.HPC1200Punch)
                         AppendMachine(s, t, axis, a.HPC1200Punch_Cutter);
-                    else if (p.DisplayMachine[t])
-                        s.AppendLine(MachineMfg.Descriptions[(int)t] + axis + ": supported");
+                    else
+                        AppendMachine(s, t, axis, "supported");
                 }
             return s.ToString();
         }
