@@ -109,12 +109,18 @@ namespace PIC
                 AxisData axis = card.Axes.Item(ax);
                 s.Append("Axis " + (ax + 1) + " spaces:");
                 foreach (SpaceData sp in axis.Spaces)
-                    s.Append(" " + sp.SpacingCode + "=" + CardUnitMeasurement.Format(sp.Space, units));
+                    s.Append(" " + sp.SpacingCode + "=" + CardUnitMeasurement.Format(sp.Space, units)
+                        + (axis.Spaces.HasFlatValues() ? " flat " + CardUnitMeasurement.Format(sp.Flat, units) : "")
+                        + (axis.Spaces.HasFixedValues() && sp.CutType != SpaceData.CutTypeDepth ? " " + sp.CutType + " " + CardUnitMeasurement.Format(sp.FixedDepth, units) : ""));
                 s.AppendLine();
-                s.Append("Axis " + (ax + 1) + " depths:");
-                foreach (DepthData dp in axis.Depths)
-                    s.Append(" " + dp.Symbol + "=" + CardUnitMeasurement.Format(dp.Depth, units));
-                s.AppendLine();
+                if (axis.Depths.HasDepthValues() || axis.Depths.HasRotationalValues())
+                {
+                    s.Append("Axis " + (ax + 1) + " depths:");
+                    foreach (DepthData dp in axis.Depths)
+                        s.Append(" " + dp.Symbol + "=" + (axis.Depths.HasDepthValues() ? CardUnitMeasurement.Format(dp.Depth, units) : "")
+                            + (axis.Depths.HasRotationalValues() ? " " + dp.Rotation + "\u00b0" : ""));
+                    s.AppendLine();
+                }
             }
             s.Append(MachineText(card));
             if (card.Notes != "")

@@ -73,6 +73,15 @@ namespace PIC.Tests
         }
 
         [Fact]
+        public void CardShowsDepthsAndRotationsOnlyWhereTheyVary()
+        {
+            Assert.DoesNotContain("depths:", SearchTests.Field<TextBox>(Open(9, 0, "1234"), "TextCard").Text);
+            string medeco = SearchTests.Field<TextBox>(Open(4, 0, "1A"), "TextCard").Text;
+            Assert.Contains("1=.272 0\u00b0", medeco);
+            Assert.Contains("K=.000 -20\u00b0", medeco);
+        }
+
+        [Fact]
         public void MachineLinesFollowTheDisplayPreference()
         {
             string card = SearchTests.Field<TextBox>(Open(2, 0, "F001"), "TextCard").Text;
