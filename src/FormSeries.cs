@@ -107,18 +107,20 @@ namespace PIC
             for (int ax = 0; ax < card.Axes.Count; ax++)
             {
                 AxisData axis = card.Axes.Item(ax);
+                bool flats = axis.Spaces.HasFlatValues(), fixedCuts = axis.Spaces.HasFixedValues();
+                bool depths = axis.Depths.HasDepthValues(), rotations = axis.Depths.HasRotationalValues();
                 s.Append("Axis " + (ax + 1) + " spaces:");
                 foreach (SpaceData sp in axis.Spaces)
                     s.Append(" " + sp.SpacingCode + "=" + CardUnitMeasurement.Format(sp.Space, units)
-                        + (axis.Spaces.HasFlatValues() ? " flat " + CardUnitMeasurement.Format(sp.Flat, units) : "")
-                        + (axis.Spaces.HasFixedValues() && sp.CutType != SpaceData.CutTypeDepth ? " " + sp.CutType + " " + CardUnitMeasurement.Format(sp.FixedDepth, units) : ""));
+                        + (flats ? " flat " + CardUnitMeasurement.Format(sp.Flat, units) : "")
+                        + (fixedCuts && sp.CutType != SpaceData.CutTypeDepth ? " " + sp.CutType + " " + CardUnitMeasurement.Format(sp.FixedDepth, units) : ""));
                 s.AppendLine();
-                if (axis.Depths.HasDepthValues() || axis.Depths.HasRotationalValues())
+                if (depths || rotations)
                 {
                     s.Append("Axis " + (ax + 1) + " depths:");
                     foreach (DepthData dp in axis.Depths)
-                        s.Append(" " + dp.Symbol + "=" + (axis.Depths.HasDepthValues() ? CardUnitMeasurement.Format(dp.Depth, units) : "")
-                            + (axis.Depths.HasRotationalValues() ? " " + dp.Rotation + "\u00b0" : ""));
+                        s.Append(" " + dp.Symbol + "=" + (depths ? CardUnitMeasurement.Format(dp.Depth, units) : "")
+                            + (rotations ? " " + dp.Rotation + "\u00b0" : ""));
                     s.AppendLine();
                 }
             }
