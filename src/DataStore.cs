@@ -38,7 +38,6 @@ namespace PIC
 
         ~DataStore()
         {
-            FConn.Close();
             FConn.Dispose();
             FDataStore = null;
         }
