@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Data.SQLite;
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
@@ -86,7 +87,9 @@ namespace PIC
             s.AppendLine(FSeries.IsCombinationPadlock() ? "Combination:" : "Bitting:");
             for (int i = 0; i < splitter.Count; i++)
                 s.AppendLine("  " + (i + 1) + ": " + splitter.AxisPadded(i, FSeries.IsMedeco()));
-            foreach (string note in new string[] { FSeries.Notes, FSeries.ManufacturingNotes, FResult.NotesExt, FResult.Notes })
+            // The search row's notes belong to its own series only.
+            bool ownSeries = FSeries.SeriesID == FResult.SeriesID;
+            foreach (string note in new string[] { FSeries.Notes, FSeries.ManufacturingNotes, ownSeries ? FResult.NotesExt : "", ownSeries ? FResult.Notes : "" }.Distinct())
                 if (note != "")
                     s.AppendLine(note);
             return s.ToString();

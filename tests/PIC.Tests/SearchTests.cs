@@ -7,7 +7,7 @@ namespace PIC.Tests
 {
     public class SearchTests
     {
-        class Receiver : ISeriesSearchProgress
+        internal class Receiver : ISeriesSearchProgress
         {
             public int Steps;
             public bool Stop;
@@ -21,7 +21,7 @@ namespace PIC.Tests
             SampleData.Open();
         }
 
-        private static SearchEngine Search(string code = "", int mfg = 0, int model = 0, string year = "", int kbm = 0, string keyBlank = "",
+        internal static SearchEngine Search(string code = "", int mfg = 0, int model = 0, string year = "", int kbm = 0, string keyBlank = "",
             string card = "", LockApplication.LockType lockType = LockApplication.LockType.None, string cuts = "", Receiver receiver = null)
         {
             SearchEngine se = new SearchEngine(code, mfg, model, year, kbm, keyBlank, CardMfg.CardMfgType.IC, card, lockType,

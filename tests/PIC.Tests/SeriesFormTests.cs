@@ -31,6 +31,16 @@ namespace PIC.Tests
             Assert.Contains("Code: 2B", shown);
             Assert.Contains("1: " + expected.AxisPadded(0, true), shown);
             Assert.Contains("1: 4Q 6S 3K 3S 1K 2M", shown);
+
+            // Each note once; the search row's notes only while its own series is shown.
+            form = new FormSeries(SearchTests.Search(mfg: 1, model: 1).Results.Item(0));
+            string[] lines = SearchTests.Field<TextBox>(form, "TextCode").Lines;
+            Assert.Equal(new[] { "Ford vans and cars", "Cut from the tip", "Transit from 2000", "" }, lines.Skip(lines.Length - 4));
+            form.SetNewBitting(10, "G007");
+            shown = SearchTests.Field<TextBox>(form, "TextCode").Text;
+            Assert.Contains("Code: G007", shown);
+            Assert.DoesNotContain("Transit from 2000", shown);
+            Assert.DoesNotContain("Ford vans and cars", shown);
         }
 
         [Fact]
