@@ -81,9 +81,9 @@ insert into ICCAM2 values (1, 3, 'A', '2', 1, 2, null), (1, 4, 'B', '1', 1, 2, n
   (1, 9, null, null, null, null, null), (2, 3, 'C', '3', 1, null, null), (3, 3, 'C', '3', 1, null, null);
 insert into ICCut2 values (1, 'CW-1011'), (2, '01');
 
-insert into ICKmf values (1, 'Original', 'T'), (2, 'Silca', 'F'), (3, 'JMA', 'F');
+insert into ICKmf values (1, 'Original', 'T'), (2, 'Silca', 'F'), (3, 'JMA', 'F'), (4, 'Taylor', 'F');
 insert into ICKey values (1, 'F-STD', 1), (2, 'FO21', 1), (3, 'FO-6D', 1), (1, 'T-STD', 2), (2, 'TOY43', 2),
-  (3, 'TOY-15', 2), (2, 'YA1', 3), (3, 'YA-1', 3), (2, 'MED1', 4);
+  (3, 'TOY-15', 2), (2, 'YA1', 3), (3, 'YA-1', 3), (2, 'MED1', 4), (4, 'TF6', 1), (4, 'TT7', 2);
 insert into ICKgr values (1, 1, 2, 'F', 'F', '', 'Ford cylinder', 'Door and ignition'),
   (2, 3, null, 'T', 'T', 'Texas 4C chip', 'Toyota cylinder', 'Ignition'), (3, null, null, 'F', 'F', '', 'Padlock', ''),
   (4, null, null, 'F', 'F', '', 'Medeco', '');

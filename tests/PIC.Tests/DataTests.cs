@@ -14,7 +14,7 @@ namespace PIC.Tests
         {
             Assert.Equal(0, DataStore.Singleton.GetManufacturerID(ICConst.ComboAllChoice));
             Assert.Equal("Toyota", DataStore.Singleton.GetManufacturer(2));
-            Assert.Equal(3, DataStore.Singleton.KeyBlankManufacturers.Count);
+            Assert.Equal(4, DataStore.Singleton.KeyBlankManufacturers.Count);
             Assert.Equal("1\r\nSample data 2026-12", DataStore.Singleton.GetDataVersion());
         }
 

@@ -68,13 +68,13 @@ namespace PIC.Tests
         {
             TreeView tree = SearchTests.Field<TreeView>(Open(2, 2, "F001"), "TVKeyBlanks");
             Assert.Equal(new[] { "Ford cylinder; Door and ignition", "Toyota cylinder; Transponder Texas 4C chip; Plastic head; Ignition; Late Focus" }, Texts(tree.Nodes));
-            Assert.Equal(new[] { "Original F-STD", "Silca FO21", "JMA FO-6D" }, Texts(tree.Nodes[0].Nodes));
+            Assert.Equal(new[] { "Original F-STD", "Silca FO21", "JMA FO-6D", "Taylor TF6" }, Texts(tree.Nodes[0].Nodes));
 
             Preferences.Singleton.DisplayKeyBlank[3] = false;
             try
             {
                 tree = SearchTests.Field<TreeView>(Open(2, 1, "F001"), "TVKeyBlanks");
-                Assert.Equal(new[] { "Original F-STD", "Silca FO21" }, Texts(Assert.Single(tree.Nodes.Cast<TreeNode>()).Nodes));
+                Assert.Equal(new[] { "Original F-STD", "Silca FO21", "Taylor TF6" }, Texts(Assert.Single(tree.Nodes.Cast<TreeNode>()).Nodes));
             }
             finally
             {
