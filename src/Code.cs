@@ -67,10 +67,9 @@ namespace PIC
             if (FStorageType == ICConst.StorageTypeDirectCodeLookup || FStorageType == ICConst.StorageTypeDirectCodeLookupPositional || FStorageType == ICConst.StorageTypeDirectCodeLookupDoubleSided)
             {
                 nvcSpecialBittingData = new NameValueCollection();
-                // Lookup data is a space or CRLF separated list of key=value pairs. An entry
-                // without '=' throws IndexOutOfRange, and an empty data string yields one empty
-                // entry that also throws.
-                string[] entries = FSpecialBittingData.Trim().Replace("\r\n", " ").Split(' ');
+                // Lookup data is a space or CRLF separated list of key=value pairs. Empty entries
+                // between separators are skipped, and an entry without '=' throws IndexOutOfRange.
+                string[] entries = FSpecialBittingData.Trim().Replace("\r\n", " ").Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string Entry in entries)
                 {
                     string[] entry = Entry.Split('=');
@@ -198,9 +197,9 @@ namespace PIC
             }
             else
             {
-                // Dashes are removed from the plain valid characters before they are used as the
-                // cycling alphabet.
-                FToUseValidChars = FValidChars.Replace("-", "").ToString();
+                // Dashes are removed from a copy of the plain valid characters before it is used
+                // as the cycling alphabet.
+                FToUseValidChars = FValidChars.ToString().Replace("-", "");
             }
             if (IsMasked(Posn))
             {
@@ -235,11 +234,11 @@ namespace PIC
         private int ItemsAtPosn(int Posn)
         {
             if (FSeriesStart[Posn] == '-') return 1;
-            if (IsMasked(Posn)) return !FUseValidCharsAdv ? FValidChars.Replace("-", "").Length : FValidCharsAdv[Posn].Length;
+            if (IsMasked(Posn)) return !FUseValidCharsAdv ? FValidChars.ToString().Replace("-", "").Length : FValidCharsAdv[Posn].Length;
             if (IsNatural(Posn)) return IsNumeric(FSeriesStart[Posn]) ? 10 : 26;
-            // For example, start '3' and end '5' give 3. A downward range gives a negative count,
-            // and Abs does not correct that.
-            return Math.Abs(FSeriesEnd[Posn] - FSeriesStart[Posn] + 1);
+            // For example, start '3' and end '5' give 3, and so does a downward range from '5' to
+            // '3'.
+            return Math.Abs(FSeriesEnd[Posn] - FSeriesStart[Posn]) + 1;
         }
 
         private int ItemPosn(string Code, int Posn)
@@ -248,7 +247,7 @@ namespace PIC
             if (c == '-') return 1;
             if (IsMasked(Posn))
             {
-                return !FUseValidCharsAdv ? FValidChars.Replace("-", "").ToString().IndexOf(c) - 1 : FValidCharsAdv[Posn].IndexOf(c) - 1;
+                return !FUseValidCharsAdv ? FValidChars.ToString().Replace("-", "").IndexOf(c) - 1 : FValidCharsAdv[Posn].IndexOf(c) - 1;
             }
             if (IsNatural(Posn)) return (int)c - (int)FSeriesStart[Posn];
             return Math.Abs((int)c - (int)FSeriesStart[Posn]);
@@ -447,7 +446,7 @@ namespace PIC
 
             // Double-sided output skips padding, since it already has the '-' separator.
             if (FStorageType != ICConst.StorageTypeDirectCodeLookupDoubleSided)
-                if (FSeries.Card2 != null)
+                if (FSeries != null && FSeries.Card2 != null)
                     return FSeries.Card2.PadDirectCodeBitting(FResult.ToString(), ACutsDesc);
             return FResult.ToString();
         }
@@ -516,6 +515,7 @@ namespace PIC
                 string[] sides;
                 Bitting = Bitting.Replace("#", "");
                 sides = Bitting.Split('-');
+                if (sides.Length < 2) return "";
                 if (Reverse)
                 {
                     StringBuilder FSB = new StringBuilder();
@@ -536,9 +536,7 @@ namespace PIC
                 {
                     if (IsMasked(i))
                     {
-                        // This bound uses the full "side1-side2" string, not one side, so too
-                        // short a side throws instead of returning "".
-                        if (j < 0 || j > (Bitting.Length - 1)) return "";
+                        if (j < 0 || j > (sides[0].Length - 1) || j > (sides[1].Length - 1)) return "";
                         for (int k = 0; k < nvcSpecialBittingData.Count; k++)
                         {
                             if (nvcSpecialBittingData.Get(k) == sides[0][j].ToString() + sides[1][j].ToString())
