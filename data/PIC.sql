@@ -42,7 +42,7 @@ insert into ICSer (SeriesID, SeriesDescription, CardIDA, SeriesType, SeriesStart
   CurtisCutterID, A1QuickChangeKitID, A1PunchAndDieID) values
   (1, 'Sample data 2026-12', null, 0, null, null, null, null, null, null, '0', null, null, null, null, null, null, null, null, null, null, null, null, null, null, null),
   (2, 'Ford F001-F024', 1, 3, 'F001', 'F024', '0PPP', '1111', '', null, '1', 'F', 1, null, '5', 'T', 101, 1, 1, 1, 2, 3, 4, 5, 6, 7),
-  (3, 'Toyota AA11-AC14', 2, 3, 'AA11', 'AC14', '0000', '1122', '', null, 'T', 'F', 2, 3, '4-4', 'T', 102, 2, null, null, null, null, null, null, null, null),
+  (3, 'Toyota AA11-AC14', 2, 3, 'AA11', 'AC14', '0000', '0122', '', null, 'T', 'F', 2, 3, '4-4', 'T', 102, 2, null, null, null, null, null, null, null, null),
   (4, 'Medeco 1A-3C', 3, 1, '1A', '3C', '00', '12', '', null, 'M', 'F', 4, 5, '6', 'M', 103, null, null, null, null, null, null, null, null, null),
   (5, 'Yale 11111-66666', 1, 2, '11111', '66666', '11111', '', '123456', null, 'D', 'F', null, null, '5', 'D', 104, null, null, null, null, null, null, null, null, null),
   (6, 'Toyota lookup AAAA-FFFF', 1, 3, 'AAAA', 'FFFF', '1111', '', 'ABCDEF', 'A=1 B=2 C=3 D=4 E=5 F=6', 'L', 'F', null, null, '4', 'D', 105, null, null, null, null, null, null, null, null, null),

@@ -465,9 +465,10 @@ namespace PIC
 			//combines codes to one single full code
 			StringBuilder lCode = new StringBuilder();
 			int pos1 = 0, pos2 = 0;
-			// A '1' takes the next character of c1, and any other character takes the next of c2.
-			// For example, split "1212" with "ab" and "cd" gives "acbd". Each code must hold
-			// enough characters for its positions.
+			// A '1' takes the next character of c1, a '0' is left for ReconstructCode to fill from
+			// the series start, and any other character takes the next of c2. For example, split
+			// "1212" with "ab" and "cd" gives "acbd". Each code must hold enough characters for
+			// its positions.
 			for (int i = 0; i < FBittingSplit.Length; i++)
 			{
 				if (FBittingSplit[i] == '1')
@@ -475,7 +476,7 @@ namespace PIC
 					lCode.Append(c1[pos1]);
 					pos1++;
 				}
-				else
+				else if (FBittingSplit[i] != '0')
 				{
 					lCode.Append(c2[pos2]);
 					pos2++;
