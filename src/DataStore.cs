@@ -74,6 +74,8 @@ namespace PIC
             if (APassword != "")
                 connStr += string.Format("; Password={0}", APassword);
 
+            // Closes a connection left open by an earlier call that failed after Open.
+            FConn.Close();
             FConn.ConnectionString = connStr;
             FConn.Open();
             
@@ -442,12 +444,12 @@ namespace PIC
         }
 
         /// <summary>
-        /// Returns "Not Available" when closed and "Not Found" when there is no row. Otherwise
+        /// Returns "Not Available" before Initialise has succeeded or when closed, and "Not Found" when there is no row. Otherwise
         /// returns the ID and description on two lines.
         /// </summary>
         public string GetDataVersion()
         {
-            if (!Conn.State.Equals(System.Data.ConnectionState.Open))
+            if (!FInitialised || !Conn.State.Equals(System.Data.ConnectionState.Open))
                 return "Not Available";
             
             using (DbTransaction trans = Conn.BeginTransaction())
