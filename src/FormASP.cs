@@ -78,18 +78,18 @@ namespace PIC
             SIP.Enabled = false;
 			try
 			{
-                FormASPPicture f = new FormASPPicture(pictureno);
-                if (f.HasPicture())
-                {
-                    // The caption is cleared while the dialog is open and restored in the finally
-                    // block, even if the dialog throws.
-                    Text = "";
-                    f.ShowDialog();
-                }
-                else
-                {
-                    MessageBox.Show("This item does not have a picture", ICConst.AppTitle);
-                }
+                using (FormASPPicture f = new FormASPPicture(pictureno))
+                    if (f.HasPicture())
+                    {
+                        // The caption is cleared while the dialog is open and restored in the
+                        // finally block, even if the dialog throws.
+                        Text = "";
+                        f.ShowDialog();
+                    }
+                    else
+                    {
+                        MessageBox.Show("This item does not have a picture", ICConst.AppTitle);
+                    }
 			}
 			finally
 			{

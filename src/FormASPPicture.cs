@@ -38,10 +38,11 @@ namespace PIC
 			// scale 0.5 gives 100x50.
 			Bitmap newbmp = new Bitmap((int) (src.Width * asf.Width * scale), (int) (src.Height * asf.Height * scale));
 			using (Graphics gr = Graphics.FromImage(newbmp))
+			using (System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes())
 				gr.DrawImage(src, new Rectangle(0, 0, newbmp.Width, newbmp.Height),
 					0, 0, src.Width, src.Height,
 					GraphicsUnit.Pixel,
-					new System.Drawing.Imaging.ImageAttributes());
+					ia);
 			return (newbmp);
 		}
 
@@ -93,7 +94,11 @@ namespace PIC
 
 			newscale = (scalew < scaleh) ? scalew : scaleh;
 
+			// The picture of an earlier size and the source are released once replaced.
+			if (PBASP.Image != null)
+				PBASP.Image.Dispose();
 			PBASP.Image = ScaleBitmap(f.Picture, newscale);
+			f.Picture.Dispose();
 		}
 
 		private void PBASP_Resize(object sender, System.EventArgs e)

@@ -462,6 +462,7 @@ namespace PIC
 					}
 					catch ( Exception E ) {
 						MessageBox.Show( "Fatal search error: " + E.Message, ICConst.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1 );
+						SIP.Enabled = !( Keyboard.HasKeyboard( Keyboard.DefaultCheckMethod ) );
 						return;
 					}
 				}

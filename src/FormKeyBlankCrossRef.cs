@@ -138,13 +138,13 @@ namespace PIC {
 			// Hides the soft keyboard so it does not cover the picture dialog.
 			SIP.Enabled = false;
 			try {
-				FormKeyBlankPicture frm = new FormKeyBlankPicture(KeyBlankGroupID);
-				if (frm.HasPicture()) {
-					// An empty caption while the dialog is open keeps this form's title out of the
-					// task list.
-					Text = "";
-					frm.ShowDialog();
-				}
+				using (FormKeyBlankPicture frm = new FormKeyBlankPicture(KeyBlankGroupID))
+					if (frm.HasPicture()) {
+						// An empty caption while the dialog is open keeps this form's title out of
+						// the task list.
+						Text = "";
+						frm.ShowDialog();
+					}
 			}
 			finally {
 				Text = OldText;

@@ -110,8 +110,8 @@ namespace PIC {
 			try {
 				// The menu item is enabled only while exactly one row is selected, so index 0 is
 				// present.
-				FormKeyBlankCrossRef frm = new FormKeyBlankCrossRef(FKeyBlankManufacturerID, LV.Items[LV.SelectedIndices[0]].Text);
-				frm.ShowDialog();
+				using (FormKeyBlankCrossRef frm = new FormKeyBlankCrossRef(FKeyBlankManufacturerID, LV.Items[LV.SelectedIndices[0]].Text))
+					frm.ShowDialog();
 			}
 			finally {
 				Text = OldText;
@@ -145,14 +145,14 @@ namespace PIC {
 			int KeyBlankGroupID = DataStore.Singleton.GetKeyBlankGroupID(FKeyBlankManufacturerID, LV.Items[LV.SelectedIndices[0]].Text);
 			SIP.Enabled = false;
 			try {
-				FormKeyBlankPicture frm = new FormKeyBlankPicture(KeyBlankGroupID);
-				if (frm.HasPicture()) {
-					Text = "";
-					frm.ShowDialog();
-				}
-				else {
-					MessageBox.Show("This key does not have a picture", ICConst.AppTitle);
-				}
+				using (FormKeyBlankPicture frm = new FormKeyBlankPicture(KeyBlankGroupID))
+					if (frm.HasPicture()) {
+						Text = "";
+						frm.ShowDialog();
+					}
+					else {
+						MessageBox.Show("This key does not have a picture", ICConst.AppTitle);
+					}
 			}
 			finally {
 				Text = OldText;

@@ -35,8 +35,9 @@ namespace PIC {
 		/// </summary>
 		private Bitmap ScaleBitmap(Bitmap src) {
 			Bitmap bmp = new Bitmap((int)(src.Width * asf.Width), (int)(src.Height * asf.Height));
-			using (Graphics g = Graphics.FromImage(bmp)) {
-				g.DrawImage(src, new Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, src.Width, src.Height, GraphicsUnit.Pixel, new System.Drawing.Imaging.ImageAttributes());
+			using (Graphics g = Graphics.FromImage(bmp))
+			using (System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes()) {
+				g.DrawImage(src, new Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, src.Width, src.Height, GraphicsUnit.Pixel, ia);
 			}
 			return bmp;
 		}

@@ -13,8 +13,8 @@ namespace PIC
         private Bitmap bmp;
         /// <summary>
         /// The file begins with an Int32 count, then count pairs of (picture number, Int32 offset).
-        /// Each picture is an Int32 length followed by its image bytes. The stream is kept open for
-        /// the object's lifetime.
+        /// Each picture is an Int32 length followed by its image bytes. The file is closed once the
+        /// picture is read.
         /// </summary>
         public ICKeyPic(int PictureNo) : this(DataStore.GetKeyBlankPictureFileName(), PictureNo)
         {
@@ -26,12 +26,14 @@ namespace PIC
         protected ICKeyPic(string FileName, int PictureNo)
         {
             fs = new System.IO.FileStream(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read); 
-            br = new System.IO.BinaryReader(fs);
-            if (!FindInIndex(br, PictureNo, out FIndexCount, out PictureOffset)) throw new Exception("Key picture not found");
-            fs.Seek(this.GetPictureStartPosition(), System.IO.SeekOrigin.Begin);
-            int PictureSize = br.ReadInt32();
-            System.IO.MemoryStream ms = new System.IO.MemoryStream(br.ReadBytes(PictureSize));
-            bmp = new Bitmap(ms);
+            using (br = new System.IO.BinaryReader(fs))
+            {
+                if (!FindInIndex(br, PictureNo, out FIndexCount, out PictureOffset)) throw new Exception("Key picture not found");
+                fs.Seek(this.GetPictureStartPosition(), System.IO.SeekOrigin.Begin);
+                int PictureSize = br.ReadInt32();
+                System.IO.MemoryStream ms = new System.IO.MemoryStream(br.ReadBytes(PictureSize));
+                bmp = new Bitmap(ms);
+            }
         }
 
 

@@ -110,6 +110,9 @@ namespace PIC
 				}
 				finally
 				{
+					Cmd.Dispose();
+					CmdSMF.Dispose();
+					CmdKeyBlanks.Dispose();
 					Cmd = null;
 					CmdSMF = null;
 					CmdKeyBlanks = null;
