@@ -444,8 +444,8 @@ namespace PIC
         }
 
         /// <summary>
-        /// Returns "Not Available" before Initialise has succeeded or when closed, and "Not Found" when there is no row. Otherwise
-        /// returns the ID and description on two lines.
+        /// Returns "Not Available" before Initialise has succeeded or when closed, and "Not Found"
+        /// when there is no row. Otherwise returns the ID and description on two lines.
         /// </summary>
         public string GetDataVersion()
         {
