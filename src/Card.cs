@@ -36,8 +36,8 @@ namespace PIC
             using(DbCommand cmd = DataStore.Singleton.Conn.CreateCommand())
 			{
 
-				cmd.CommandText = string.Format(
-					"select ICCrd2.*, ICCnt.Notes from ICCrd2 left join ICCnt on ICCnt.CardNoteID = ICCrd2.CardNoteID where ICCrd2.CardID = " + FCardID);
+				cmd.CommandText =
+					"select ICCrd2.*, ICCnt.Notes from ICCrd2 left join ICCnt on ICCnt.CardNoteID = ICCrd2.CardNoteID where ICCrd2.CardID = " + FCardID;
 
                 using (DbDataReader rdr = cmd.ExecuteReader())
                 {

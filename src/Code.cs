@@ -214,18 +214,18 @@ namespace PIC
                 if (IsNumeric(FSeriesStart[Posn]))
                 {
                     Carry = C == '9';
-                    return Carry ? '0' : (char)((ushort)C + 1);
+                    return Carry ? '0' : (char)(C + 1);
                 }
                 else
                 {
                     Carry = C == 'Z';
-                    return Carry ? 'A' : (char)((ushort)C + 1);
+                    return Carry ? 'A' : (char)(C + 1);
                 }
             }
             Carry = C == FSeriesEnd[Posn];
             if (Carry) return FSeriesStart[Posn];
             // A series can run downward, for example from '9' to '5', and then steps go by -1.
-            return (char)(FSeriesEnd[Posn] > FSeriesStart[Posn] ? (ushort)C + 1 : (ushort)C - 1);
+            return (char)(FSeriesEnd[Posn] > FSeriesStart[Posn] ? C + 1 : C - 1);
         }
 
         /// <summary>
@@ -249,8 +249,8 @@ namespace PIC
             {
                 return !FUseValidCharsAdv ? FValidChars.ToString().Replace("-", "").IndexOf(c) - 1 : FValidCharsAdv[Posn].IndexOf(c) - 1;
             }
-            if (IsNatural(Posn)) return (int)c - (int)FSeriesStart[Posn];
-            return Math.Abs((int)c - (int)FSeriesStart[Posn]);
+            if (IsNatural(Posn)) return c - FSeriesStart[Posn];
+            return Math.Abs(c - FSeriesStart[Posn]);
         }
 
         private bool IsNumeric(char c)
@@ -364,7 +364,7 @@ namespace PIC
                 {
                     if (FMask[i] == '1')
                     {
-                        string s = (string)nvcSpecialBittingData.Get(Code.Substring(i, 1));
+                        string s = nvcSpecialBittingData.Get(Code.Substring(i, 1));
                         if (s != null) FResult.Append(s);
                     }
                 }
@@ -386,7 +386,7 @@ namespace PIC
                 {
                     if (FMask[i] == '1')
                     {
-                        string s = (string)nvcSpecialBittingData.Get(Code.Substring(i, 1));
+                        string s = nvcSpecialBittingData.Get(Code.Substring(i, 1));
                         if (s != null)
                         {
                             // In double-sided tables, each value holds two characters: the first
@@ -437,7 +437,7 @@ namespace PIC
                 Code = FResult2.ToString();
                 for (i = 0; i < Code.Length; i++)
                 {
-                    string s = (string)nvcSpecialBittingData.Get(Code.Substring(i, 1));
+                    string s = nvcSpecialBittingData.Get(Code.Substring(i, 1));
                     // The positional table value is indexed by cut position, so the value for the
                     // code character at position i supplies cut i.
                     if (s != null) FResult.Append(s[i]);
@@ -557,7 +557,7 @@ namespace PIC
                 {
                     for (int k = 0; k < nvcSpecialBittingData.Count; k++)
                     {
-                        string s = (string)nvcSpecialBittingData.Get(k);
+                        string s = nvcSpecialBittingData.Get(k);
                         // Every table value must be at least as long as the bitting, or s[j]
                         // throws.
                         if (s[j] == Bitting[j])
@@ -638,7 +638,7 @@ namespace PIC
                     for (i = FSeriesStart.Length - FEndMatch.Length - 1; i >= 0; i--)
                     {
                         if ((FMask[i] != '1' && IsNumeric(FSeriesStart[i])) || (FUseValidCharsAdv == false && FMask[i] == '1' && FValidChars.ToString().IndexOf('0') > -1)
-                            || (FUseValidCharsAdv == true && FMask[i] == '1' && FValidCharsAdv[i].ToString().IndexOf('0') > -1))
+                            || (FUseValidCharsAdv == true && FMask[i] == '1' && FValidCharsAdv[i].IndexOf('0') > -1))
                             COZBefore++;
                         else break;
                     }
@@ -678,7 +678,7 @@ namespace PIC
                         for (i = 0; FResult.Length < FSeriesStart.Length && i < FSeriesStart.Length
                                 && (((!IsMasked(i) && IsNumeric(FSeriesStart[i])))
                                 || (IsMasked(i) && !FUseValidCharsAdv && FValidChars.ToString().IndexOf('0') > -1)
-                                || (IsMasked(i) && FUseValidCharsAdv && FValidCharsAdv[i].ToString().IndexOf('0') > -1)); i++)
+                                || (IsMasked(i) && FUseValidCharsAdv && FValidCharsAdv[i].IndexOf('0') > -1)); i++)
                             FResult.Insert(0, "0");
 
                         // Padding stops at the first position that cannot hold zero, so a code
@@ -696,7 +696,7 @@ namespace PIC
                     {
                         if (FUseValidCharsAdv)
                         {
-                            if (FValidCharsAdv[i].ToString().IndexOf(FResult[i]) == -1) return false;
+                            if (FValidCharsAdv[i].IndexOf(FResult[i]) == -1) return false;
                         }
                         else
                         {

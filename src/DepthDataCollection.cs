@@ -107,7 +107,7 @@ namespace PIC
 			char[] tempChars = new char[this.Count];
 			for (int i = 0; i < this.Count; i++)
 			{
-				tempChars[i] =Convert.ToChar(this.Item(i).Symbol[0]);
+				tempChars[i] =this.Item(i).Symbol[0];
 			}
 			return tempChars;
 		}
