@@ -19,12 +19,12 @@ namespace PIC {
 
 		public static bool HasKeyboard(CheckMethod method) {
 			if (method == CheckMethod.kRegistry) {
-				RegistryKey lLocalMachine = Registry.CurrentUser;
-				RegistryKey lShell = lLocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Shell");
+				RegistryKey lCurrentUser = Registry.CurrentUser;
+				RegistryKey lShell = lCurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Shell");
 				// A missing value counts as no keyboard.
 				bool lHasKeyboard = (int) lShell.GetValue("HasKeyBoard", 0) == 1;
 				lShell.Close();
-				lLocalMachine.Close();
+				lCurrentUser.Close();
 				return lHasKeyboard;
 			} else  if (method == CheckMethod.kOS) {
 				// Return bitfield of keyboard properties for the system.
