@@ -32,8 +32,8 @@ namespace PIC
 		{
 			Clear();
 
-			string[] aSpaces = SpaceSymbols.TrimEnd(';').Split(';');
-			string[] aIndexes = Spaces.TrimEnd(';').Split(';');
+			string[] aSpaceSymbols = SpaceSymbols.TrimEnd(';').Split(';');
+			string[] aSpaces = Spaces.TrimEnd(';').Split(';');
 			string[] aFlats = Flats.TrimEnd(';').Split(';');
 			string[] aCutModes = new string[0];
 			if (CutModes != "")
@@ -50,7 +50,7 @@ namespace PIC
 			{
 				aFixedDepths = FixedDepths.TrimEnd(';').Split(';');
 			}
-			for (int i = 0; i < aSpaces.Length; i ++)
+			for (int i = 0; i < aSpaceSymbols.Length; i ++)
 			{
 
 				char CurrentCutMode = '\0';
@@ -79,7 +79,7 @@ namespace PIC
 				{
 					CurrentFixedDepth = int.Parse(aFixedDepths[i]);
 				}
-				Add(new SpaceData(aSpaces[i], int.Parse(aIndexes[i]), int.Parse(aFlats[i]),
+				Add(new SpaceData(aSpaceSymbols[i], int.Parse(aSpaces[i]), int.Parse(aFlats[i]),
 					CurrentCutMode, CurrentCutType, CurrentFixedDepth));
 			}
 		}
