@@ -57,12 +57,12 @@ namespace PIC {
 			try {
 				KeyBlankItemCollection KeyBlanks = new KeyBlankItemCollection();
 				KeyBlankGroupID = DataStore.Singleton.GetKeyBlankGroupID(FKeyBlankManufacturerID, FKeyBlank);
-				int n = 0;
-				int p = 0;
-				DataStore.Singleton.GetKeyBlankPictureNumbers(KeyBlankGroupID, out n, out p);
+				int BlankPictureNo = 0;
+				int ProfilePictureNo = 0;
+				DataStore.Singleton.GetKeyBlankPictureNumbers(KeyBlankGroupID, out BlankPictureNo, out ProfilePictureNo);
 				// The picture menu is only offered when pictures are enabled and the group has a
 				// blank or profile picture.
-				MenuPicture.Enabled = DataStore.UseKeyBlankPictures() && (n > 0 || p > 0);
+				MenuPicture.Enabled = DataStore.UseKeyBlankPictures() && (BlankPictureNo > 0 || ProfilePictureNo > 0);
 				int KeyBlankManufacturerID;
 				bool Start = true;
 				using (DbTransaction Trans=DataStore.Singleton.Conn.BeginTransaction()) {
@@ -92,12 +92,12 @@ namespace PIC {
 				KeyBlanks.Sort();
 				// Starts at 0 so the first blank always opens a maker node; this assumes no maker
 				// has ID 0.
-				int KeyBlankManufacturerID2 = 0;
+				int LastKeyBlankManufacturerID = 0;
 				TreeNode MfrNode=null;
 				TreeNode node=null;
 				foreach (KeyBlankItem KeyBlank in KeyBlanks) {
-					if (KeyBlank.KeyBlankManufacturerID != KeyBlankManufacturerID2) {
-						KeyBlankManufacturerID2 = KeyBlank.KeyBlankManufacturerID;
+					if (KeyBlank.KeyBlankManufacturerID != LastKeyBlankManufacturerID) {
+						LastKeyBlankManufacturerID = KeyBlank.KeyBlankManufacturerID;
 						MfrNode = new TreeNode(DataStore.Singleton.GetKeyBlankManufacturer(KeyBlank.KeyBlankManufacturerID));
 						MfrNode.ImageIndex = 0;
 						MfrNode.SelectedImageIndex = 0;
