@@ -381,7 +381,7 @@ namespace PIC
             }
             if (FStorageType == ICConst.StorageTypeDirectCodeLookupDoubleSided)
             {
-                StringBuilder FResult3 = new StringBuilder();
+                StringBuilder FSide2 = new StringBuilder();
                 for (i = 0; i < Code.Length; i++)
                 {
                     if (FMask[i] == '1')
@@ -393,7 +393,7 @@ namespace PIC
                             // is side one and the second is side two. The sides are joined as
                             // "side1-side2".
                             FResult.Append(s.Substring(0, 1));
-                            FResult3.Append(s.Substring(1, 1));
+                            FSide2.Append(s.Substring(1, 1));
                         }
                     }
                 }
@@ -406,35 +406,35 @@ namespace PIC
                     }
                     FResult = FTemp;
                     FTemp = new StringBuilder();
-                    for (i = FResult3.Length - 1; i >= 0; i--)
+                    for (i = FSide2.Length - 1; i >= 0; i--)
                     {
-                        FTemp.Append(FResult3[i]);
+                        FTemp.Append(FSide2[i]);
                     }
-                    FResult3 = FTemp;
+                    FSide2 = FTemp;
                 }
                 FResult.Append('-');
-                FResult.Append(FResult3);
+                FResult.Append(FSide2);
             }
             if (FStorageType == ICConst.StorageTypeDirectCodeLookupPositional)
             {
-                StringBuilder FResult2 = new StringBuilder();
+                StringBuilder FMaskedCode = new StringBuilder();
                 for (i = 0; i < Code.Length; i++)
                 {
                     if (IsMasked(i))
                     {
-                        FResult2.Append(Code.Substring(i, 1));
+                        FMaskedCode.Append(Code.Substring(i, 1));
                     }
                 }
                 if (Reverse)
                 {
                     StringBuilder FTemp = new StringBuilder();
-                    for (i = FResult2.Length; i > 0; i--)
+                    for (i = FMaskedCode.Length; i > 0; i--)
                     {
-                        FTemp.Append(FResult2.ToString(i - 1, 1));
+                        FTemp.Append(FMaskedCode.ToString(i - 1, 1));
                     }
-                    FResult2 = FTemp;
+                    FMaskedCode = FTemp;
                 }
-                Code = FResult2.ToString();
+                Code = FMaskedCode.ToString();
                 for (i = 0; i < Code.Length; i++)
                 {
                     string s = nvcSpecialBittingData.Get(Code.Substring(i, 1));
