@@ -218,7 +218,7 @@ namespace PIC
 		private long FProgressMaximum;
 		private long FProgressStep;
 
-		#region IProgressReceiver Members
+		#region IBittingSearchProgressReceiver Members
 
 		public void ProgressStart( long AProgressMaximum, string ASearchDescription )
 		{
@@ -267,10 +267,6 @@ namespace PIC
 			Progress.Value = 0;
 			this.Update();
 		}
-
-		#endregion
-
-		#region ISearchStopper Members
 
 		public bool SearchStopped()
 		{
