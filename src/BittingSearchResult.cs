@@ -114,8 +114,7 @@ namespace PIC
                 return compareResult;
 
             // Return the keys in each group in Bitting order
-            compareResult = CompareBitting((x as BittingSearchResult).Bitting, (y as BittingSearchResult).Bitting);
-            return compareResult;
+            return CompareBitting((x as BittingSearchResult).Bitting, (y as BittingSearchResult).Bitting);
        }
     }
       
@@ -131,7 +130,7 @@ namespace PIC
 
         #region Fields
         private bool FIsMedeco;
-        public int[] FKeyCount = new int[1000];
+        public int[] FKeyCount = new int[BittingSearchEngine.MaxResults];
         #endregion
 
         #region Properties
