@@ -78,19 +78,16 @@ namespace PIC
 			int pw = (int) (f.Picture.Width * asf.Width);
 			int ph = (int) (f.Picture.Height * asf.Height);
 
-			int fw = PBWidth;
-			int fh = PBHeight;
-
 			float newscale = 0;
 			float scalew = 1;
 			float scaleh = 1;
 
-			// The picture is only ever shrunk, never enlarged, e.g. pw 464 and fw 232 give 0.5; ph
-			// 200 and fh 286 give 1; the smaller, 0.5, wins.
-			if (pw > fw)
-				scalew = (float)fw/pw;
-			if (ph > fh)
-				scaleh = (float)fh/ph;
+			// The picture is only ever shrunk, never enlarged, e.g. pw 464 and PBWidth 232 give
+			// 0.5; ph 200 and PBHeight 286 give 1; the smaller, 0.5, wins.
+			if (pw > PBWidth)
+				scalew = (float)PBWidth/pw;
+			if (ph > PBHeight)
+				scaleh = (float)PBHeight/ph;
 
 			newscale = (scalew < scaleh) ? scalew : scaleh;
 
